@@ -1,0 +1,148 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Threading;
+using MAGICOMSRVLib;
+
+namespace CylaTra.ElementsClasses
+{
+    public class FireDamper
+    {
+        private string elementHandle;
+        public string categorySOLMEREN { get; private set; }
+        private MagiCAD mcDoc = System.Runtime.InteropServices.Marshal.GetActiveObject("MagiComSrv.MagiCAD") as MagiCAD;
+
+        public Dictionary<string, string> parametersSet;
+        public Dictionary<string, string> parametersDuplicate;
+        
+        public FireDamper(string elementHandle)
+        {
+            this.elementHandle = elementHandle;
+            this.categorySOLMEREN = "01070,01081";
+            this.parametersSet = this.ParametersSet();
+            this.parametersDuplicate = this.ParametersDuplicate();
+        }
+
+        #region Parameter
+        public Dictionary<string, string> ParametersSet()
+        {
+            Dictionary<string, string> dataDictionary = new Dictionary<string, string>();
+            string strDiameter = string.Empty;
+            string strPerimetr = string.Empty;
+
+            double dblConnectionCount = 0;
+            mcDoc.getPartAttDouble(elementHandle, "Count(/Part/Connection)", out dblConnectionCount);
+            if (dblConnectionCount > 0)
+            {
+                string strShapeID = mcDoc.getPartAttString(elementHandle, "/Part/Connection[0]/DuctSize/Shape/ID");
+                if (strShapeID == "0")
+                {
+                    strDiameter = mcDoc.getPartAttString(elementHandle, "/Part/Connection[0]/DuctSize/Diameter");
+
+                    for (int i = 1; i < dblConnectionCount; i++)
+                    {
+                        string strFollowingDiameter = mcDoc.getPartAttString(elementHandle, "/Part/Connection[" + i + "]/DuctSize/Diameter");
+                        if (strFollowingDiameter == strDiameter)
+                        {
+                            continue;
+                        }
+                        else
+                        {
+                            strDiameter = string.Empty;
+                            break;
+                        }
+                    }
+                }
+                else if (strShapeID == "1")
+                {
+                    string strWidth = mcDoc.getPartAttString(elementHandle, "/Part/Connection[0]/DuctSize/Width");
+                    string strHeight = mcDoc.getPartAttString(elementHandle, "/Part/Connection[0]/DuctSize/Height");
+                    if (Lib.IsAllStringsNoNull(new string[] { strWidth, strHeight }) == true)
+                    {
+                        //Периметр
+                        strPerimetr = ((Convert.ToInt32(strWidth) + Convert.ToInt32(strHeight)) * 2).ToString();
+                    }
+                    for (int i = 1; i < dblConnectionCount; i++)
+                    {
+                        string strFollowingWidth = mcDoc.getPartAttString(elementHandle, "/Part/Connection[" + i + "]/DuctSize/Width");
+                        string strFollowingHeight = mcDoc.getPartAttString(elementHandle, "/Part/Connection[" + i + "]/DuctSize/Height");
+                        if (Lib.IsAllStringsNoNull(new string[] { strFollowingWidth, strFollowingHeight }) == true)
+                        {
+                            string strFollowingPerimetr = ((Convert.ToInt32(strFollowingWidth) + Convert.ToInt32(strFollowingHeight)) * 2).ToString();
+                            if (strFollowingPerimetr == strPerimetr)
+                            {
+                                continue;
+                            }
+                            else
+                            {
+                                strPerimetr = string.Empty;
+                                break;
+                            }
+                        }
+                    }
+                }
+            }
+            dataDictionary.Add("Количество", "1");
+            dataDictionary.Add("Диаметр", strDiameter);
+            dataDictionary.Add("Периметр", strPerimetr);
+            return dataDictionary;
+        }
+
+        public Dictionary<string, string> ParametersDuplicate()
+        {
+            var dataDict = new Dictionary<string, string>();
+            foreach (var pair in this.parametersSet)
+            {
+                dataDict.Add(pair.Key, pair.Value);
+            }
+            string name = mcDoc.getPartAttString(elementHandle, "/Part/Product/Type/Name");
+            string componentCode = mcDoc.getPartAttString(elementHandle, "/Part/ProductKey");
+            var subcomponent = mcDoc.getPartAttString(elementHandle, "/Part/System/Name");
+            dataDict.Add("Имя типа", name);
+            dataDict.Add("Компонент", componentCode);
+            dataDict.Add("Система", subcomponent);
+
+            return dataDict;
+        }
+
+        public StringBuilderSOLMEREN GetParametersSOLMEREN()
+        {
+            try
+            {
+                StringBuilderSOLMEREN parametersTest = new StringBuilderSOLMEREN();
+                foreach (var parameter in this.parametersSet)
+                {
+                    parametersTest.Append(Environment.NewLine);
+                    parametersTest.Append(parameter.Key);
+                    parametersTest.Append("=");
+                    parametersTest.Append(parameter.Value);
+                }
+                return parametersTest;
+
+            }
+            catch (System.Exception)
+            {
+                return null;
+            }
+        }
+        public StringBuilderSOLMEREN GetParametersDuplicate()
+        {
+            try
+            {
+                StringBuilderSOLMEREN parametersTest = new StringBuilderSOLMEREN();
+                foreach (var parameter in this.parametersDuplicate)
+                {
+                    parametersTest.Append(Environment.NewLine);
+                    parametersTest.Append(parameter.Key);
+                }
+                return parametersTest;
+            }
+            catch
+            {
+                return null;
+            }
+        }
+
+        #endregion
+    }
+}

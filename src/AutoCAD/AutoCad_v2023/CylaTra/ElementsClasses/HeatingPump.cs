@@ -1,0 +1,99 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Threading;
+using MAGICOMSRVLib;
+namespace CylaTra.ElementsClasses
+{
+    class HeatingPump
+    {
+        private string elementHandle;
+        public string categorySOLMEREN { get; private set; }
+        private MagiCAD mcDoc = System.Runtime.InteropServices.Marshal.GetActiveObject("MagiComSrv.MagiCAD") as MagiCAD;
+
+        public Dictionary<string, string> parametersSet;
+        public Dictionary<string, string> parametersDuplicate;
+        public HeatingPump(string elementHandle)
+        {
+            this.elementHandle = elementHandle;
+            this.categorySOLMEREN = "05065";
+            this.parametersSet = this.ParametersSet();
+            this.parametersDuplicate = this.ParametersDuplicate();
+        }
+
+        #region Parameter
+        public Dictionary<string, string> ParametersSet()
+        {
+            Dictionary<string, string> dataDictionary = new Dictionary<string, string>();
+
+            string strSize = string.Empty;
+            string strSection = string.Empty;
+            string strMassa = string.Empty;
+
+            Lib.GetConnectionSize(mcDoc, elementHandle, out strSize, out strSection);
+
+            dataDictionary.Add("Диаметр", strSection.ToString());
+            dataDictionary.Add("Количество", "1");
+            dataDictionary.Add("Масса", strMassa);
+            return dataDictionary;
+        }
+
+        public Dictionary<string, string> ParametersDuplicate()
+        {
+            var dataDict = new Dictionary<string, string>();
+            foreach (var pair in this.parametersSet)
+            {
+                dataDict.Add(pair.Key, pair.Value);
+            }
+            string name = mcDoc.getPartAttString(elementHandle, "/Part/Product/Type/Name");
+            string componentCode = mcDoc.getPartAttString(elementHandle, "/Part/ProductKey");
+            var subcomponent = mcDoc.getPartAttString(elementHandle, "/Part/System/Name");
+            dataDict.Add("Имя типа", name);
+            dataDict.Add("Компонент", componentCode);
+            dataDict.Add("Система", subcomponent);
+
+            return dataDict;
+        }
+
+        public StringBuilderSOLMEREN GetParametersSOLMEREN()
+        {
+            try
+            {
+                StringBuilderSOLMEREN parametersTest = new StringBuilderSOLMEREN();
+                foreach (var parameter in this.parametersSet)
+                {
+                    parametersTest.Append(Environment.NewLine);
+                    parametersTest.Append(parameter.Key);
+                    parametersTest.Append("=");
+                    parametersTest.Append(parameter.Value);
+                }
+                return parametersTest;
+
+            }
+            catch (System.Exception)
+            {
+                return null;
+            }
+        }
+        public StringBuilderSOLMEREN GetParametersDuplicate()
+        {
+            try
+            {
+                StringBuilderSOLMEREN parametersTest = new StringBuilderSOLMEREN();
+                foreach (var parameter in this.parametersDuplicate)
+                {
+                    parametersTest.Append(Environment.NewLine);
+                    parametersTest.Append(parameter.Key);
+                }
+                return parametersTest;
+
+            }
+            catch
+            {
+                return null;
+            }
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,12 @@
+namespace CylaTra
+{
+    class FindCatSOLMEREN
+    {
+        public static bool FindCatSOLMERENStart()
+        {
+            DialogForFindCatSOLMEREN DialogFindCatSOLMEREN = new DialogForFindCatSOLMEREN();
+            DialogFindCatSOLMEREN.ShowDialog();
+            return true;
+        }
+    }
+}
