@@ -1,5 +1,4 @@
 using Autodesk.AutoCAD.DatabaseServices;
-using Autodesk.AutoCAD.Geometry;
 using MAGICOMSRVLib;
 using System;
 using System.Collections.Generic;
@@ -10,7 +9,6 @@ using Autodesk.AutoCAD.ApplicationServices;
 using System.IO;
 using System.Reflection;
 using System.Xml;
-using Autodesk.AutoCAD.Colors;
 using Autodesk.AutoCAD.ApplicationServices.Core;
 
 using System.Windows;

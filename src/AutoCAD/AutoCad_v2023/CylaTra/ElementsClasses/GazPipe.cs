@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Threading;
 using MAGICOMSRVLib;
-using Autodesk.AutoCAD.Colors;
 
 namespace CylaTra.ElementsClasses
 {
