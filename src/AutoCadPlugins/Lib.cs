@@ -495,11 +495,11 @@ namespace CylaTra
                 string shapeID = mcDoc.getPartAttString(elementHandle, "/Part/Connection[0]/DuctSize/Shape/ID");
                 if (shapeID == "0")
                 {
-                    diameter = mcDoc.getPartAttDouble(elementHandle, "/Part/Connection[0]/DuctSize/Diameter", out diameter);
+                    mcDoc.getPartAttDouble(elementHandle, "/Part/Connection[0]/DuctSize/Diameter", out diameter);
 
                     for (int i = 1; i < connectionCount; i++)
                     {
-                        diameterNext = mcDoc.getPartAttDouble(elementHandle, "/Part/Connection[" + i + "]/DuctSize/Diameter", out diameterNext);
+                        mcDoc.getPartAttDouble(elementHandle, "/Part/Connection[" + i + "]/DuctSize/Diameter", out diameterNext);
                         if (diameterNext == diameter) continue;
                         diameter = 0;
                         break;

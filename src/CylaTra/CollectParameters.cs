@@ -42,6 +42,7 @@ namespace CylaTra
                         parametersForSetDictionary = pipe.parametersSet;
                         parameters = pipe.GetParametersSOLMEREN().ToString();
                         parametersFilter = pipe.GetParametersDuplicate().ToString();
+                        parametersDictionary = pipe.parametersDuplicate;
                         break;
                     }
                 // канализация

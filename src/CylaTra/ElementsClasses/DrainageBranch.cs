@@ -60,7 +60,7 @@ namespace CylaTra.ElementsClasses
             string mark = mcDoc.getPartAttString(this.elementHandle, "/Part/ProductKey");
 
             dictParams.Add("Имя типа", nameType);
-            dictParams.Add("Компонент", nameType);
+            dictParams.Add("Компонент", mark);
             return dictParams;
         }
 

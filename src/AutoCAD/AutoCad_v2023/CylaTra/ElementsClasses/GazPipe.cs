@@ -49,7 +49,7 @@ namespace CylaTra.ElementsClasses
             dataDictionary.Add("Диаметр", doubleDiameter.ToString());
             dataDictionary.Add("Длина", doubleLenght.ToString());
             dataDictionary.Add("Толщина стенки", dblWall.ToString());
-            dataDictionary.Add("Площадь", (dblArea / 100000).ToString());
+            dataDictionary.Add("Площадь", (dblArea / 1000000).ToString());
 
             return dataDictionary;
         }
