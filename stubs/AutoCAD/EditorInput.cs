@@ -17,7 +17,7 @@ namespace Autodesk.AutoCAD.EditorInput
         /// <summary>
         /// Набор предварительного выбора (PICKFIRST).
         /// </summary>
-        public ObjectId[] ImpliedSelection { get; private set; } = new ObjectId[0];
+        internal ObjectId[] ImpliedSelection { get; private set; } = new ObjectId[0];
 
         public void SetImpliedSelection(ObjectId[] selectedObjects)
         {

@@ -24,12 +24,12 @@ namespace MAGICOMSRVLib
         /// <summary>
         /// Запускает сервер над чертежом и регистрирует его для Marshal.GetActiveObject.
         /// </summary>
-        public static MagiCADServer Start(string drawingPath)
+        public static void Start(string drawingPath)
         {
             if (running == null)
                 new Harmony("MagiComSrv.MagiCAD").Patch(AccessTools.Method(typeof(Marshal), nameof(Marshal.GetActiveObject)),
                     prefix: new HarmonyMethod(typeof(MagiCADServer), nameof(GetActiveObject)));
-            return running = new MagiCADServer(XDocument.Load(drawingPath));
+            running = new MagiCADServer(XDocument.Load(drawingPath));
         }
 
         private static bool GetActiveObject(string progID, ref object __result)
