@@ -19,7 +19,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         {
             foreach (XElement part in XDocument.Load(fileName).Root.Elements("Part"))
                 Add(new Entity(), Convert.ToInt64((string)part.Attribute("Handle"), 16));
-            NamedObjectsDictionaryId = Add(new DBDictionary(this), nextHandle);
+            NamedObjectsDictionaryId = Add(new DBDictionary(this));
             TransactionManager = new TransactionManager(this);
         }
 
