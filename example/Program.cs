@@ -24,8 +24,6 @@ namespace Example
                 return 1;
             }
             string drawing = Path.GetFullPath(args[0]);
-            // Плагин строит свою папку из CodeBase, как в Windows (Substring(6)): под Linux путь получается от корня.
-            Directory.SetCurrentDirectory("/");
             Application.DocumentManager.Open(drawing);
             MagiCADServer.Start(drawing);
 

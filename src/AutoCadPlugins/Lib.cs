@@ -23,7 +23,7 @@ namespace CylaTra
     {
         private string pathXml = null;
 
-        private string PathXML = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase).Substring(6);
+        private string PathXML = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
 
 		public static void SaveTextToFile(string text)
 		{
@@ -43,7 +43,7 @@ namespace CylaTra
 
 		public static int GetSelectedUserVar(out string userVarText)
         {
-            string path = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase).Substring(6);
+            string path = System.IO.Path.GetDirectoryName(new Uri(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
             path = path + "\\";
             int uservarInt = -1;
             userVarText = string.Empty;
@@ -93,7 +93,7 @@ namespace CylaTra
             Database acCurDb = doc.Database;
             Editor editor = Application.DocumentManager.MdiActiveDocument.Editor;
             PromptSelectionResult pr = editor.GetSelection();
-            ObjectId[] idSelectElements = pr.Value.GetObjectIds();
+            ObjectId[] idSelectElements = pr.Status == PromptStatus.OK ? pr.Value.GetObjectIds() : new ObjectId[0];
             handleList = new List<string>();
 
             for (int i = 0; i < idSelectElements.Count(); i++)
@@ -589,7 +589,7 @@ namespace CylaTra
         public static List<string> GetElementInSmetStructure()
         {
             string pathTempXPR = null;
-            string path = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase).Substring(6);
+            string path = System.IO.Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
             pathTempXPR = path + "/tempSOLMEREN.rcfr";
 
             try

@@ -11,7 +11,7 @@ namespace CylaTra
     public static extern int SOLMEREN_GET_PARAM_WITH_INTERFACE_FORM([MarshalAs(UnmanagedType.LPWStr)] string path, [MarshalAs(UnmanagedType.LPWStr)] string InputParam, [MarshalAs(UnmanagedType.SysUInt)] out IntPtr OutputP);
     public static int SOLMERENForm(string solmerenAllString, out string val)
     {      
-      string path = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase).Substring(6);
+      string path = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
       path += @"\";      
       int ss = SOLMEREN_GET_PARAM_WITH_INTERFACE_FORM(path, solmerenAllString, out var OutputP);
       val = Marshal.PtrToStringAuto(OutputP);  

@@ -149,7 +149,7 @@ namespace CylaTra
         ribbonSetProperties.ShowText = true;
         ribbonSetProperties.Size = RibbonItemSize.Large;
         RibbonMenuItem ribbonMenuItemSetProperties = new RibbonMenuItem();
-        ribbonMenuItemSetProperties.Text = "Button1";
+        ribbonMenuItemSetProperties.Text = "Назначить сметное свойство";
         ribbonMenuItemSetProperties.Name = "Назначить сметное свойство";
         ribbonMenuItemSetProperties.LargeImage = Lib.GetImage(Properties.Resources.Link);
         ribbonMenuItemSetProperties.ShowText = true;
@@ -160,7 +160,7 @@ namespace CylaTra
         ribbonMenuItemSetProperties.Size = RibbonItemSize.Large;
 
         RibbonMenuItem ribbonMenuItemCopyProperties = new RibbonMenuItem();
-        ribbonMenuItemCopyProperties.Text = "Button3";
+        ribbonMenuItemCopyProperties.Text = "Дублировать сметное свойство";
         ribbonMenuItemCopyProperties.Name = "Дублировать сметное свойство";
         ribbonMenuItemCopyProperties.LargeImage = Lib.GetImage(Properties.Resources.Fast_Clone);
         ribbonMenuItemCopyProperties.ShowImage = true;
@@ -170,7 +170,7 @@ namespace CylaTra
         ribbonSetProperties.Items.Add(ribbonMenuItemCopyProperties);
 
         RibbonMenuItem ribbonMenuItemDeleteProperties = new RibbonMenuItem();
-        ribbonMenuItemDeleteProperties.Text = "Button2";
+        ribbonMenuItemDeleteProperties.Text = "Удалить сметное свойство";
         ribbonMenuItemDeleteProperties.Name = "Удалить сметное свойство";
         ribbonMenuItemDeleteProperties.LargeImage = Lib.GetImage(Properties.Resources.Delete1);
         ribbonMenuItemDeleteProperties.ShowImage = true;
@@ -187,7 +187,7 @@ namespace CylaTra
         ribbonSetStructure.ShowText = true;
         ribbonSetStructure.Size = RibbonItemSize.Large;
         RibbonMenuItem ribbonMenuItemSetStructure = new RibbonMenuItem();
-        ribbonMenuItemSetStructure.Text = "Button4";
+        ribbonMenuItemSetStructure.Text = "Отнести элементы в структуру";
         ribbonMenuItemSetStructure.Name = "Отнести элементы в структуру";
         ribbonMenuItemSetStructure.LargeImage = Lib.GetImage(Properties.Resources.Link);
         ribbonMenuItemSetStructure.ShowText = true;
@@ -198,7 +198,7 @@ namespace CylaTra
         ribbonMenuItemSetStructure.Size = RibbonItemSize.Large;
 
         RibbonMenuItem ribbonMenuItemSetParamsProps = new RibbonMenuItem();
-        ribbonMenuItemSetParamsProps.Text = "Button5";
+        ribbonMenuItemSetParamsProps.Text = "Показать структуру";
         ribbonMenuItemSetParamsProps.Name = "Показать структуру";
         ribbonMenuItemSetParamsProps.LargeImage = Lib.GetImage(Properties.Resources.Fast_Clone);
         ribbonMenuItemSetParamsProps.ShowImage = true;
@@ -214,7 +214,7 @@ namespace CylaTra
         ribbonHideObj.ShowText = true;
         ribbonHideObj.Size = RibbonItemSize.Large;
         RibbonMenuItem ribbonHideWithProp = new RibbonMenuItem();
-        ribbonHideWithProp.Text = "Button6";
+        ribbonHideWithProp.Text = "Со сметным свойством";
         ribbonHideWithProp.Name = "Со сметным свойством";
         ribbonHideWithProp.LargeImage = Lib.GetImage(Properties.Resources.invisible);
         ribbonHideWithProp.ShowText = true;
@@ -225,7 +225,7 @@ namespace CylaTra
         ribbonHideWithProp.Size = RibbonItemSize.Large;
 
         RibbonMenuItem ribbonMenuItemHideStructure = new RibbonMenuItem();
-        ribbonMenuItemHideStructure.Text = "Button7";
+        ribbonMenuItemHideStructure.Text = "Отнесенные к сметной структуре";
         ribbonMenuItemHideStructure.Name = "Отнесенные к сметной структуре";
         ribbonMenuItemHideStructure.LargeImage = Lib.GetImage(Properties.Resources.invisible);
         ribbonMenuItemHideStructure.ShowImage = true;

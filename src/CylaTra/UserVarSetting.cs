@@ -30,7 +30,7 @@ namespace CylaTra
 
         private void buttonOk_Click(object sender, EventArgs e)
         {
-            string path = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase).Substring(6);
+            string path = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
             path = path + "\\";
             iniSettings settings = new iniSettings();
             settings.indexUserVar = comboBoxUserVar.SelectedIndex;

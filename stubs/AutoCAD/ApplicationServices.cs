@@ -41,10 +41,13 @@ namespace Autodesk.AutoCAD.ApplicationServices
         }
 
         /// <summary>
-        /// Выполняет команды, которые посылает плагин: скрыть выбранные объекты и показать все.
+        /// Выполняет команды, которые посылает плагин: скрыть выбранные объекты и показать все. Как в AutoCAD,
+        /// команда выполняется, только если строка кончается пробелом или переводом строки.
         /// </summary>
         public void SendStringToExecute(string command, bool activate, bool wrapUpInactiveDoc, bool echoCommand)
         {
+            if (!command.EndsWith(" ") && !command.EndsWith("\n"))
+                return;
             switch (command.Trim().ToLowerInvariant())
             {
                 case "_hideobjects":

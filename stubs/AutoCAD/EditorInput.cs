@@ -71,8 +71,18 @@ namespace Autodesk.AutoCAD.EditorInput
         }
     }
 
+    public enum PromptStatus
+    {
+        OK,
+        Cancel
+    }
+
     public class PromptSelectionResult
     {
+        /// <summary>
+        /// Пустой ответ в командной строке — отмененный запрос: набора нет.
+        /// </summary>
+        public PromptStatus Status => Value == null ? PromptStatus.Cancel : PromptStatus.OK;
         public SelectionSet Value { get; }
 
         internal PromptSelectionResult(SelectionSet value)

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Autodesk.AutoCAD.ApplicationServices;
@@ -15,20 +16,15 @@ namespace CylaTra.Tests
 {
     /// <summary>
     /// Играет роль AutoCAD и MagiCAD: открывает чертеж в стендах и отвечает на окна плагина.
-    /// Папку плагина он строит из CodeBase, как в Windows: от корня, который и становится текущей папкой.
     /// </summary>
     static class Host
     {
         public const string Project = "<Project><Piping><PipeSerie><Name>Сталь</Name><Size><Name>50</Name><UV1>57x3.5</UV1></Size></PipeSerie></Piping></Project>";
 
-        static Host()
-        {
-            Directory.SetCurrentDirectory("/");
-        }
-
         public static string Folder => Path.GetDirectoryName(typeof(Lib).Assembly.Location);
 
-        public static MagiCAD MagiCAD => (MagiCAD)Marshal.GetActiveObject("MagiComSrv.MagiCAD");
+        // Не встраивать: Mono встроил бы Marshal.GetActiveObject в проверку до того, как Host.Open подменит его.
+        public static MagiCAD MagiCAD { [MethodImpl(MethodImplOptions.NoInlining)] get => (MagiCAD)Marshal.GetActiveObject("MagiComSrv.MagiCAD"); }
 
         public static Document Document => Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
 

@@ -78,6 +78,7 @@ namespace CylaTra.Tests
             CollectParameters collect = new CollectParameters(Host.MagiCAD, "1A");
             Assert.Contains(Environment.NewLine + "Толщина стенки=3.5" + Environment.NewLine, collect.parameters);
             Assert.Equal(Math.Round(Math.PI * 55 * 1000 / 1000000.0, 6).ToString(), collect.parametersForSetDictionary["Площадь"]);
+            Assert.Equal("", Host.MagiCAD.getPartAttString("1A", "/Part/Product/PV1"));
 
             File.WriteAllText(Path.Combine(Host.Folder, "solmeren_kb.txt"), "Отвод=?ФССЦ-1\nТруба=?ГЭСН16-02-001-01 RVT_Длина'м\n");
             JavaScriptSerializer serializer = new JavaScriptSerializer();
@@ -127,7 +128,7 @@ namespace CylaTra.Tests
         public void Structure_StoresTheSelectedPartsAndViewKeepsThem()
         {
             Host.Open(Host.Pipe("1A", 50), Host.Pipe("1B", 50), Host.Pipe("1C", 50));
-            Host.Run(SmetStructure.ToStructure);
+            Host.Run(SmetStructure.ToStructure, Host.Press(DialogResult.OK));
             Assert.Null(SmetStructure.GetExtDictionaryToProject(Host.Document.Database, "Сметная структура"));
 
             Host.Select("1A", "1B");
@@ -153,17 +154,24 @@ namespace CylaTra.Tests
         [Fact]
         public void Export_WritesACodePerPropertyWithParametersFilledAndTheStructure()
         {
-            Host.Open(Host.Pipe("1A", 50, "<UserVar1>?ГЭСН16-02-001-01 RVT_Длина'м?ФССЦ-1 RVT_Диаметр*</UserVar1>"), Host.Pipe("1B", 50, "<UserVar1>?ГЭСН-2 RVT_Масса'</UserVar1>"), Host.Pipe("1C", 50));
+            Host.Open(Host.Pipe("19", 50, "<UserVar1>?ГЭСН-3#1</UserVar1>"), Host.Pipe("1A", 50, "<UserVar1>?ГЭСН16-02-001-01 RVT_Длина'м?ФССЦ-1 RVT_Диаметр*</UserVar1>"), Host.Pipe("1B", 50, "<UserVar1>?ГЭСН-2 RVT_Масса'</UserVar1>"), Host.Pipe("1C", 50));
             string file = Path.Combine(Environment.GetEnvironmentVariable("TMPDIR") ?? "/tmp", "solmeren.rcfm");
             File.Delete(file);
             Host.Run(() => new Export().Load(), Host.Press(DialogResult.Cancel));
             Assert.False(File.Exists(file));
 
             SmetStructure.SetExtDictionaryToProject(Host.Document.Database, "Сметная структура", string.Format(Structure, "1A"));
-            Host.Run(() => new Export().Load(), Host.Press(DialogResult.Yes), Host.Press(DialogResult.Yes), Host.Press(DialogResult.No));
+            // 19 не выгружается: вопрос о невыгруженных элементах задается один раз, после всех.
+            Host.Run(() => new Export().Load(), Host.Press(DialogResult.Yes), Host.Press(DialogResult.Yes), Host.Press(DialogResult.No), Host.Press(DialogResult.No));
             XDocument export = XDocument.Load(file);
             Assert.Equal(new[] { "?ГЭСН16-02-001-01 1000'м", "?ФССЦ-1 50*" }, export.Descendants("Item").Where(i => i.Attribute("Code") != null).Select(i => (string)i.Attribute("Code")));
             Assert.Equal("1A", (string)export.Root.Element("EstimateInformation").Descendants("Link").Single().Attribute("Value"));
+
+            // Ничего не выбрано: LoadSelect выгружает все элементы и не спрашивает снова.
+            File.Delete(file);
+            Host.Select();
+            Host.Run(() => new Export().LoadSelect(), Host.Press(DialogResult.Yes), Host.Press(DialogResult.No), Host.Press(DialogResult.No));
+            Assert.True(File.Exists(file));
         }
 
         [Fact]

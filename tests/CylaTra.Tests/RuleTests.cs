@@ -37,6 +37,7 @@ namespace CylaTra.Tests
             CollectParameters duct = new CollectParameters(Host.MagiCAD, "1A");
             Assert.Equal("Прямоугольный", duct.parametersForSetDictionary["Тип сечения"]);
             Assert.Equal("1000", duct.parametersForSetDictionary["Периметр"]);
+            Assert.Equal(";", Host.MagiCAD.getPartAttString("1A", "/Part/PV1") + ";" + Host.MagiCAD.getPartAttString("1A", "/Part/PV2"));
             CollectParameters other = new CollectParameters(Host.MagiCAD, "1B");
             Assert.Equal("Количество=1", other.parameters);
             Assert.Equal("1", other.parametersDictionary["Количество"]);

@@ -34,7 +34,7 @@ namespace CylaTra
         {
             List<string> ids = new List<string>();
             //открываем Dialog окно
-            DialogResult bigUser = MessageBox.Show("Выгрузить все элементы проекта?", "SOLMEREN", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
+            DialogResult bigUser = elemens != null ? DialogResult.None : MessageBox.Show("Выгрузить все элементы проекта?", "SOLMEREN", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
             //собираем информацию о элементах
             if (bigUser == DialogResult.Yes)
             {
@@ -152,7 +152,8 @@ namespace CylaTra
                 {
                     elemens = Lib.GetAllElementsWithSOLMEREN();
                 }
-                elemens = Lib.GetAllElementsWithSOLMEREN(ids.ToArray());
+                else
+                    elemens = Lib.GetAllElementsWithSOLMEREN(ids.ToArray());
             }
             catch (AutoCadException)
             {
@@ -307,15 +308,14 @@ namespace CylaTra
                     errElem.Append("\n" + Lib.GetNameElement(sid));
                     continue;
                 }
-                if (!string.IsNullOrEmpty(errElem.ToString()))
+            }
+            if (!string.IsNullOrEmpty(errElem.ToString()))
+            {
+                DialogResult yn = MessageBox.Show("Сохранить информацию о невыгруженных элементах?", "SOLMEREN", MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk);
+                if (yn == DialogResult.Yes)
                 {
-                    DialogResult yn = MessageBox.Show("Сохранить информацию о невыгруженных элементах?", "SOLMEREN", MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk);
-                    if (yn == DialogResult.Yes)
-                    {
-                        Lib.SaveTextToFile(errElem.ToString());
-                    }
+                    Lib.SaveTextToFile(errElem.ToString());
                 }
-
             }
         }
 

@@ -33,7 +33,7 @@ namespace CylaTra
             Database acCurDb = acDoc.Database;
             Editor ed = acDoc.Editor;
 
-        acDoc.SendStringToExecute("_unhide", true, false, true);
+        acDoc.SendStringToExecute("_unhide ", true, false, true);
         }
 
         public static void HideSmetStructure()

@@ -52,8 +52,6 @@ namespace CylaTra.ElementsClasses
 
             string shapeId = mcDoc.getPartAttString(elementHandle, "/Part/Shape/ID");
 
-            int result = mcDoc.setPartAttDouble(elementHandle, "/Part/PV1", 5.0);
-            result = mcDoc.setPartAtt(elementHandle, "/Part/PV2", "7");
 
 
             // Сечение прямоугольное

@@ -56,7 +56,6 @@ namespace CylaTra.ElementsClasses
             mcDoc.getPartAttDouble(elementHandle, "Count(/Project/Piping/PipeSerie)", out serCount);
             string productName = mcDoc.getPartAttString(elementHandle, "/Part/Product/Type/Name");
 
-            result = mcDoc.setPartAttDouble(elementHandle, "/Part/Product/PV1", 5.0);
 
             for (int i = 0; i < (int)serCount; i++)
             {
