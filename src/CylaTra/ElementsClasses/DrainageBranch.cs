@@ -36,15 +36,15 @@ namespace CylaTra.ElementsClasses
         {
             var dictParams = new Dictionary<string, string>();
 
-            string diamString = string.Empty;
-            string diamDouble = string.Empty;
-            string Lduble = string.Empty;
+            string perimeter = string.Empty;
+            string diameter = string.Empty;
+            string length = string.Empty;
 
-            Lib.GetConnectionSize(mcDoc, this.elementHandle, out diamString, out diamDouble);
+            Lib.GetConnectionSize(mcDoc, this.elementHandle, out perimeter, out diameter);
 
                 dictParams.Add("Количество", "1");
-                dictParams.Add("Диаметр", diamDouble);
-                dictParams.Add("Длина", Lduble);
+                dictParams.Add("Диаметр", diameter);
+                dictParams.Add("Длина", length);
 
             return dictParams;
         }

@@ -35,10 +35,10 @@ namespace CylaTra.ElementsClasses
             string strDimension = string.Empty;
             string strParametrs = string.Empty;
 
-            int isPeftAtt = mcDoc.getPartAttDouble(elementHandle, "/Part/Diameter/Inner", out doubleInnerDiameter);
-            isPeftAtt = mcDoc.getPartAttDouble(elementHandle, "/Part/Diameter/Outer", out doubleOuterDiameter);
-            isPeftAtt = mcDoc.getPartAttDouble(elementHandle, "/Part/Diameter", out doubleDiameter);
-            isPeftAtt = mcDoc.getPartAttDouble(elementHandle, "/Part/Length", out doubleLenght);
+            int result = mcDoc.getPartAttDouble(elementHandle, "/Part/Diameter/Inner", out doubleInnerDiameter);
+            result = mcDoc.getPartAttDouble(elementHandle, "/Part/Diameter/Outer", out doubleOuterDiameter);
+            result = mcDoc.getPartAttDouble(elementHandle, "/Part/Diameter", out doubleDiameter);
+            result = mcDoc.getPartAttDouble(elementHandle, "/Part/Length", out doubleLenght);
 
             string name = mcDoc.getPartAttString(elementHandle, "/Part/Product/Type/Name");
             strDimension = mcDoc.getPartAttString(elementHandle, "/Part/Diameter");
@@ -70,11 +70,11 @@ namespace CylaTra.ElementsClasses
 
             string name = mcDoc.getPartAttString(elementHandle, "/Part/Product/Type/Name");
             string componentCode = mcDoc.getPartAttString(elementHandle, "/Part/ProductKey");
-            var subcomponent = mcDoc.getPartAttString(elementHandle, "/Part/System/Name");
+            var nameSystem = mcDoc.getPartAttString(elementHandle, "/Part/System/Name");
 
             dataDict.Add("Имя типа", name);
             dataDict.Add("Компонент", componentCode);
-            dataDict.Add("Система", subcomponent);
+            dataDict.Add("Система", nameSystem);
 
             return dataDict;
         }
@@ -83,15 +83,15 @@ namespace CylaTra.ElementsClasses
         {
             try
             {
-                StringBuilderSOLMEREN parametersTest = new StringBuilderSOLMEREN();
+                StringBuilderSOLMEREN parametersString = new StringBuilderSOLMEREN();
                 foreach (var parameter in this.parametersSet)
                 {
-                    parametersTest.Append(Environment.NewLine);
-                    parametersTest.Append(parameter.Key);
-                    parametersTest.Append("=");
-                    parametersTest.Append(parameter.Value);
+                    parametersString.Append(Environment.NewLine);
+                    parametersString.Append(parameter.Key);
+                    parametersString.Append("=");
+                    parametersString.Append(parameter.Value);
                 }
-                return parametersTest;
+                return parametersString;
 
             }
             catch (System.Exception)
@@ -103,13 +103,13 @@ namespace CylaTra.ElementsClasses
         {
             try
             {
-                StringBuilderSOLMEREN parametersTest = new StringBuilderSOLMEREN();
+                StringBuilderSOLMEREN parametersString = new StringBuilderSOLMEREN();
                 foreach (var parameter in this.parametersDuplicate)
                 {
-                    parametersTest.Append(Environment.NewLine);
-                    parametersTest.Append(parameter.Key);
+                    parametersString.Append(Environment.NewLine);
+                    parametersString.Append(parameter.Key);
                 }
-                return parametersTest;
+                return parametersString;
 
             }
             catch

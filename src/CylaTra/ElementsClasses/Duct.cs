@@ -59,8 +59,8 @@ namespace CylaTra.ElementsClasses
             {
                 perimeter = (Math.Round(((Convert.ToDouble(height) + Convert.ToDouble(width)) * 2), 6)).ToString();
                 sectionType = "Прямоугольный";
-                if (Lib.IsAllStringsNoNullAndDigital(new string[] { length }) &&
-                   Lib.IsAllStringsNoNullAndDigital(new string[] { perimeter }))
+                if (Lib.IsAllStringsNoNullAndDigital(length) &&
+                   Lib.IsAllStringsNoNullAndDigital(perimeter))
                 {
                     area = (Math.Round(Convert.ToDouble(length) * Convert.ToDouble(perimeter) / 1000000.0000, 6)).ToString();
                 }
@@ -74,7 +74,7 @@ namespace CylaTra.ElementsClasses
 
 
 
-            if (Lib.IsAllStringsNoNullAndDigital(new string[] { length }))
+            if (Lib.IsAllStringsNoNullAndDigital(length))
             {
                 length = (Math.Round(Convert.ToDouble(length), 6)).ToString();
             }

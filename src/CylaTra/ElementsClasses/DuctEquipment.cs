@@ -41,7 +41,7 @@ namespace CylaTra.ElementsClasses
                 {
                     string strWidth = mcDoc.getPartAttString(elementHandle, "/Part/Connection[0]/DuctSize/Width");
                     string strHeight = mcDoc.getPartAttString(elementHandle, "/Part/Connection[0]/DuctSize/Height");
-                    if (Lib.IsAllStringsNoNull(new string[] { strWidth, strHeight }) == true)
+                    if (Lib.IsAllStringsNoNull(strWidth, strHeight))
                     {
                         strSize = strWidth + @"x" + strHeight;
                     }
@@ -64,10 +64,10 @@ namespace CylaTra.ElementsClasses
             }
             string name = mcDoc.getPartAttString(elementHandle, "/Part/Product/Type/Name");
             string componentCode = mcDoc.getPartAttString(elementHandle, "/Part/ProductKey");
-            var subcomponent = mcDoc.getPartAttString(elementHandle, "/Part/System/Name");
+            var nameSystem = mcDoc.getPartAttString(elementHandle, "/Part/System/Name");
             dataDict.Add("Имя типа", name);
             dataDict.Add("Компонент", componentCode);
-            dataDict.Add("Система", subcomponent);
+            dataDict.Add("Система", nameSystem);
 
             return dataDict;
         }
@@ -76,15 +76,15 @@ namespace CylaTra.ElementsClasses
         {
             try
             {
-                StringBuilderSOLMEREN parametersTest = new StringBuilderSOLMEREN();
+                StringBuilderSOLMEREN parametersString = new StringBuilderSOLMEREN();
                 foreach (var parameter in this.parametersSet)
                 {
-                    parametersTest.Append(Environment.NewLine);
-                    parametersTest.Append(parameter.Key);
-                    parametersTest.Append("=");
-                    parametersTest.Append(parameter.Value);
+                    parametersString.Append(Environment.NewLine);
+                    parametersString.Append(parameter.Key);
+                    parametersString.Append("=");
+                    parametersString.Append(parameter.Value);
                 }
-                return parametersTest;
+                return parametersString;
 
             }
             catch (System.Exception)
@@ -96,13 +96,13 @@ namespace CylaTra.ElementsClasses
         {
             try
             {
-                StringBuilderSOLMEREN parametersTest = new StringBuilderSOLMEREN();
+                StringBuilderSOLMEREN parametersString = new StringBuilderSOLMEREN();
                 foreach (var parameter in this.parametersDuplicate)
                 {
-                    parametersTest.Append(Environment.NewLine);
-                    parametersTest.Append(parameter.Key);
+                    parametersString.Append(Environment.NewLine);
+                    parametersString.Append(parameter.Key);
                 }
-                return parametersTest;
+                return parametersString;
             }
             catch
             {

@@ -23,10 +23,10 @@ namespace CylaTra.ElementsClasses
         public Dictionary<string, string> ParametersSet()
         {
             Dictionary<string, string> parameters = new Dictionary<string, string>();
-            string length = string.Empty;
+            string perimetrString = string.Empty;
             double perimetr = 0;
             string diameter = string.Empty;
-            double diamStrindPromej = 0;
+            double intermediateDiameter = 0;
             string shape = string.Empty;
             double connectionCount = 0;
             double lengthDuctTrunk = 0;
@@ -39,7 +39,7 @@ namespace CylaTra.ElementsClasses
                         if (shape=="0")
                         {
                             //получит диаметр промежуточного элемета
-                        mcDoc.getPartAttDouble(elementHandle, "/Part/Connection[0]/DuctSize/Diameter", out diamStrindPromej);
+                        mcDoc.getPartAttDouble(elementHandle, "/Part/Connection[0]/DuctSize/Diameter", out intermediateDiameter);
                       }
                 else if (shape == "1")
                 {
@@ -54,17 +54,17 @@ namespace CylaTra.ElementsClasses
             }
             if (perimetr!=0)
             {
-                length = Math.Round(perimetr, 6).ToString();
+                perimetrString = Math.Round(perimetr, 6).ToString();
             }
-            if (diamStrindPromej!=0)
+            if (intermediateDiameter!=0)
             {
-                diameter = Math.Round(diamStrindPromej, 6).ToString();
+                diameter = Math.Round(intermediateDiameter, 6).ToString();
             }
           
                 
             //Добавление основных параметров
             parameters.Add("Количество", "1");
-            parameters.Add("Периметр", length);
+            parameters.Add("Периметр", perimetrString);
             parameters.Add("Диаметр", diameter);
             return parameters;
 

@@ -57,7 +57,7 @@ namespace CylaTra.ElementsClasses
                 {
                     string strWidth = mcDoc.getPartAttString(elementHandle, "/Part/Connection[0]/DuctSize/Width");
                     string strHeight = mcDoc.getPartAttString(elementHandle, "/Part/Connection[0]/DuctSize/Height");
-                    if (Lib.IsAllStringsNoNull(new string[] { strWidth, strHeight }) == true)
+                    if (Lib.IsAllStringsNoNull(strWidth, strHeight))
                     {
                         //Периметр
                         strPerimetr = ((Convert.ToInt32(strWidth) + Convert.ToInt32(strHeight)) * 2).ToString();
@@ -66,7 +66,7 @@ namespace CylaTra.ElementsClasses
                     {
                         string strFollowingWidth = mcDoc.getPartAttString(elementHandle, "/Part/Connection[" + i + "]/DuctSize/Width");
                         string strFollowingHeight = mcDoc.getPartAttString(elementHandle, "/Part/Connection[" + i + "]/DuctSize/Height");
-                        if (Lib.IsAllStringsNoNull(new string[] { strFollowingWidth, strFollowingHeight }) == true)
+                        if (Lib.IsAllStringsNoNull(strFollowingWidth, strFollowingHeight))
                         {
                             string strFollowingPerimetr = ((Convert.ToInt32(strFollowingWidth) + Convert.ToInt32(strFollowingHeight)) * 2).ToString();
                             if (strFollowingPerimetr == strPerimetr)
@@ -97,10 +97,10 @@ namespace CylaTra.ElementsClasses
             }
             string name = mcDoc.getPartAttString(elementHandle, "/Part/Product/Type/Name");
             string componentCode = mcDoc.getPartAttString(elementHandle, "/Part/ProductKey");
-            var subcomponent = mcDoc.getPartAttString(elementHandle, "/Part/System/Name");
+            var nameSystem = mcDoc.getPartAttString(elementHandle, "/Part/System/Name");
             dataDict.Add("Имя типа", name);
             dataDict.Add("Компонент", componentCode);
-            dataDict.Add("Система", subcomponent);
+            dataDict.Add("Система", nameSystem);
 
             return dataDict;
         }
@@ -109,15 +109,15 @@ namespace CylaTra.ElementsClasses
         {
             try
             {
-                StringBuilderSOLMEREN parametersTest = new StringBuilderSOLMEREN();
+                StringBuilderSOLMEREN parametersString = new StringBuilderSOLMEREN();
                 foreach (var parameter in this.parametersSet)
                 {
-                    parametersTest.Append(Environment.NewLine);
-                    parametersTest.Append(parameter.Key);
-                    parametersTest.Append("=");
-                    parametersTest.Append(parameter.Value);
+                    parametersString.Append(Environment.NewLine);
+                    parametersString.Append(parameter.Key);
+                    parametersString.Append("=");
+                    parametersString.Append(parameter.Value);
                 }
-                return parametersTest;
+                return parametersString;
 
             }
             catch (System.Exception)
@@ -129,13 +129,13 @@ namespace CylaTra.ElementsClasses
         {
             try
             {
-                StringBuilderSOLMEREN parametersTest = new StringBuilderSOLMEREN();
+                StringBuilderSOLMEREN parametersString = new StringBuilderSOLMEREN();
                 foreach (var parameter in this.parametersDuplicate)
                 {
-                    parametersTest.Append(Environment.NewLine);
-                    parametersTest.Append(parameter.Key);
+                    parametersString.Append(Environment.NewLine);
+                    parametersString.Append(parameter.Key);
                 }
-                return parametersTest;
+                return parametersString;
             }
             catch
             {

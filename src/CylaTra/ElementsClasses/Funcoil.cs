@@ -25,12 +25,12 @@ namespace CylaTra.ElementsClasses
         {
             Dictionary<string, string> parameters = new Dictionary<string, string>();
             string diameter = string.Empty;
-            string connecionSize = string.Empty;
+            string perimetr = string.Empty;
             string mass = string.Empty;
             double power = 0;
             
             
-            Lib.GetConnectionSize(mcDoc, elementHandle,out connecionSize, out diameter);
+            Lib.GetConnectionSize(mcDoc, elementHandle,out perimetr, out diameter);
             mcDoc.getPartAttDouble(elementHandle, "/Part/P_Heating/W", out power);
 
             //Добавление основных параметров
@@ -38,7 +38,7 @@ namespace CylaTra.ElementsClasses
             {
                 parameters.Add("Мощность", power.ToString());
             }
-            parameters.Add("Диаметр", diameter.ToString());
+            parameters.Add("Диаметр", diameter);
             parameters.Add("Количество", "1");
             parameters.Add("Масса", mass);
             return parameters;

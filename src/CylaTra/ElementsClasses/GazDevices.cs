@@ -25,10 +25,10 @@ namespace CylaTra.ElementsClasses
         {
             Dictionary<string, string> parameters = new Dictionary<string, string>();
             string diameter = string.Empty;
-            string connecionSize = string.Empty;
+            string connectionSize = string.Empty;
 
             //Добавление основных параметров
-            parameters.Add("Диаметр", diameter.ToString());
+            parameters.Add("Диаметр", diameter);
             parameters.Add("Количество", "1");
             return parameters;
 

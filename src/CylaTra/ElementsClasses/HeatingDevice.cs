@@ -42,17 +42,17 @@ namespace CylaTra.ElementsClasses
 
 
             double power = 0;
+            string perimeter = string.Empty;
             string diameter = string.Empty;
-            string conDiameter = string.Empty;
 
-            Lib.GetConnectionSize(mcDoc, elementHandle, out diameter, out conDiameter);
+            Lib.GetConnectionSize(mcDoc, elementHandle, out perimeter, out diameter);
             mcDoc.getPartAttDouble(elementHandle, "/Part/P_Heating/W", out power);
 
             parameters.Add("Мощность", power.ToString());
-            parameters.Add("Диаметр", conDiameter.ToString());
+            parameters.Add("Диаметр", diameter);
 
-            string marka = mcDoc.getPartAttString(elementHandle, "/Part/Product/Manufacturer");
-            parameters.Add("Производитель", marka);
+            string manufacturer = mcDoc.getPartAttString(elementHandle, "/Part/Product/Manufacturer");
+            parameters.Add("Производитель", manufacturer);
 
 
 

@@ -26,12 +26,12 @@ namespace CylaTra.ElementsClasses
         {
             Dictionary<string, string> dataDictionary = new Dictionary<string, string>();
 
-            string strSize = string.Empty;
-            string strSection = string.Empty;
+            string strPerimetr = string.Empty;
+            string strDiameter = string.Empty;
 
-            Lib.GetConnectionSize(mcDoc, elementHandle, out strSize, out strSection);
+            Lib.GetConnectionSize(mcDoc, elementHandle, out strPerimetr, out strDiameter);
 
-            dataDictionary.Add("Диаметр", strSection.ToString());
+            dataDictionary.Add("Диаметр", strDiameter);
             dataDictionary.Add("Количество", "1");
             return dataDictionary;
         }
@@ -45,10 +45,10 @@ namespace CylaTra.ElementsClasses
             }
             string name = mcDoc.getPartAttString(elementHandle, "/Part/Product/Type/Name");
             string componentCode = mcDoc.getPartAttString(elementHandle, "/Part/ProductKey");
-            var subcomponent = mcDoc.getPartAttString(elementHandle, "/Part/System/Name");
+            var nameSystem = mcDoc.getPartAttString(elementHandle, "/Part/System/Name");
             dataDict.Add("Имя типа", name);
             dataDict.Add("Компонент", componentCode);
-            dataDict.Add("Система", subcomponent);
+            dataDict.Add("Система", nameSystem);
 
             return dataDict;
         }
@@ -57,15 +57,15 @@ namespace CylaTra.ElementsClasses
         {
             try
             {
-                StringBuilderSOLMEREN parametersTest = new StringBuilderSOLMEREN();
+                StringBuilderSOLMEREN parametersString = new StringBuilderSOLMEREN();
                 foreach (var parameter in this.parametersSet)
                 {
-                    parametersTest.Append(Environment.NewLine);
-                    parametersTest.Append(parameter.Key);
-                    parametersTest.Append("=");
-                    parametersTest.Append(parameter.Value);
+                    parametersString.Append(Environment.NewLine);
+                    parametersString.Append(parameter.Key);
+                    parametersString.Append("=");
+                    parametersString.Append(parameter.Value);
                 }
-                return parametersTest;
+                return parametersString;
 
             }
             catch (System.Exception)
@@ -77,13 +77,13 @@ namespace CylaTra.ElementsClasses
         {
             try
             {
-                StringBuilderSOLMEREN parametersTest = new StringBuilderSOLMEREN();
+                StringBuilderSOLMEREN parametersString = new StringBuilderSOLMEREN();
                 foreach (var parameter in this.parametersDuplicate)
                 {
-                    parametersTest.Append(Environment.NewLine);
-                    parametersTest.Append(parameter.Key);
+                    parametersString.Append(Environment.NewLine);
+                    parametersString.Append(parameter.Key);
                 }
-                return parametersTest;
+                return parametersString;
 
             }
             catch

@@ -42,7 +42,7 @@ namespace CylaTra.ElementsClasses
             double outdiameter = 0;
             double diameter = 0;
             double length = 0;
-            string width_strength = string.Empty;
+            string wallThickness = string.Empty;
             string serName = string.Empty;
             string serUv1 = string.Empty;
             string serNameData = string.Empty;
@@ -83,7 +83,7 @@ namespace CylaTra.ElementsClasses
                             mcDoc.getPartAtt(elementHandle, pathToDestination, out serUv1);
                             if (!string.IsNullOrEmpty(serUv1))
                             {
-                                width_strength = serUv1.Split('x').Last();
+                                wallThickness = serUv1.Split('x').Last();
                             }
                         }
                     }
@@ -102,7 +102,7 @@ namespace CylaTra.ElementsClasses
             parameters.Add("Внешний диаметр", Math.Round(outdiameter, 6).ToString());
             parameters.Add("Диаметр", diameter.ToString());
             parameters.Add("Длина", Math.Round(length, 6).ToString());
-            parameters.Add("Толщина стенки", width_strength);
+            parameters.Add("Толщина стенки", wallThickness);
             parameters.Add("Количество", "1");
             parameters.Add("Площадь", Math.Round(space, 6).ToString());
 

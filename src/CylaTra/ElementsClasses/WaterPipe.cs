@@ -41,7 +41,7 @@ namespace CylaTra.ElementsClasses
             double outdiameter = 0;
             double diameter = 0;
             double length = 0;
-            string width_strength = string.Empty;
+            string wallThickness = string.Empty;
             string serName = string.Empty;
             string serUv1 = string.Empty;
             string serNameData = string.Empty;
@@ -82,7 +82,7 @@ namespace CylaTra.ElementsClasses
                             mcDoc.getPartAtt(elementHandle, pathToDestination, out serUv1);
                             if (!string.IsNullOrEmpty(serUv1))
                             {
-                                width_strength = serUv1.Split('x').Last();
+                                wallThickness = serUv1.Split('x').Last();
                             }
                         }
                     }
@@ -103,7 +103,7 @@ namespace CylaTra.ElementsClasses
             parameters.Add("Внешний диаметр", outdiameter.ToString());
             parameters.Add("Диаметр", diameter.ToString());
             parameters.Add("Длина", Math.Round(length, 6).ToString());
-            parameters.Add("Толщина стенки", width_strength);
+            parameters.Add("Толщина стенки", wallThickness);
             parameters.Add("Площадь", Math.Round(space, 6).ToString());
             parameters.Add("Количество", "1");
             parameters.Add("Давление", pressure);
