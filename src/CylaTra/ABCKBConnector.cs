@@ -13,9 +13,9 @@ namespace CylaTra
     {      
       string path = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
       path += @"\";      
-      int ss = SOLMEREN_GET_PARAM_WITH_INTERFACE_FORM(path, solmerenAllString, out var OutputP);
+      int result = SOLMEREN_GET_PARAM_WITH_INTERFACE_FORM(path, solmerenAllString, out var OutputP);
       val = Marshal.PtrToStringAuto(OutputP);  
-      return ss;
+      return result;
     }
   }
 }

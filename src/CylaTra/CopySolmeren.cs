@@ -119,17 +119,17 @@ namespace CylaTra
                         {
                             for (int i = 1; i <= 4; i++)
                             {
-                                string UserVarDigit1 = string.Empty;
-                                string UserVar1 = "/Part/UserVar" + i.ToString();
-                                mcDoc.getPartAtt(article, UserVar1, out UserVarDigit1);
-                                if (string.IsNullOrEmpty(UserVarDigit1))
+                                string articleUserVarDigit = string.Empty;
+                                string articleUserVar = "/Part/UserVar" + i.ToString();
+                                mcDoc.getPartAtt(article, articleUserVar, out articleUserVarDigit);
+                                if (string.IsNullOrEmpty(articleUserVarDigit))
                                 {
                                     continue;
 
                                 }
-                                if (UserVarDigit1.First() == '?')
+                                if (articleUserVarDigit.First() == '?')
                                 {
-                                    mcDoc.setPartAtt(article, UserVar1, string.Empty);
+                                    mcDoc.setPartAtt(article, articleUserVar, string.Empty);
                                 }
                             }
                             mcDoc.setPartAtt(article, parameterName, UserVarDigit);
@@ -146,9 +146,9 @@ namespace CylaTra
                         System.Windows.Forms.MessageBox.Show("Установлено значение АВС для " + totalSetSOLMEREN.ToString() + " элементов.");
                     else
                     {
-                        DialogResult dialogResult2 = MessageBox.Show("Установлено значение АВС для " + totalSetSOLMEREN.ToString() + " элементов. Некоторым элементом не удалось назначить свойство. Сохранить информацию в файл?", "SOLMEREN",
+                        DialogResult saveResult = MessageBox.Show("Установлено значение АВС для " + totalSetSOLMEREN.ToString() + " элементов. Некоторым элементом не удалось назначить свойство. Сохранить информацию в файл?", "SOLMEREN",
                                                        MessageBoxButtons.YesNo, MessageBoxIcon.Warning);
-                        if (dialogResult2 == DialogResult.Yes)
+                        if (saveResult == DialogResult.Yes)
                         {
                             Lib.SaveTextToFile(NotCopy.ToString());
                         }

@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 
 namespace CylaTra
 {
-    class DialofForSet
+    class DialogForSet
     {
         /// <summary>
         /// вывод окна с списком АВС и уровнем доверия

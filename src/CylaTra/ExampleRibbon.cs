@@ -197,15 +197,15 @@ namespace CylaTra
         ribbonMenuItemSetStructure.CommandHandler = new SetStructure();
         ribbonMenuItemSetStructure.Size = RibbonItemSize.Large;
 
-        RibbonMenuItem ribbonMenuItemSetParamsProps = new RibbonMenuItem();
-        ribbonMenuItemSetParamsProps.Text = "Показать структуру";
-        ribbonMenuItemSetParamsProps.Name = "Показать структуру";
-        ribbonMenuItemSetParamsProps.LargeImage = Lib.GetImage(Properties.Resources.Fast_Clone);
-        ribbonMenuItemSetParamsProps.ShowImage = true;
-        ribbonMenuItemSetParamsProps.ShowText = true;
-        ribbonMenuItemSetParamsProps.CommandHandler = new ViewStructure();
-        ribbonMenuItemSetParamsProps.Size = RibbonItemSize.Large;
-        ribbonSetStructure.Items.Add(ribbonMenuItemSetParamsProps);
+        RibbonMenuItem ribbonMenuItemViewStructure = new RibbonMenuItem();
+        ribbonMenuItemViewStructure.Text = "Показать структуру";
+        ribbonMenuItemViewStructure.Name = "Показать структуру";
+        ribbonMenuItemViewStructure.LargeImage = Lib.GetImage(Properties.Resources.Fast_Clone);
+        ribbonMenuItemViewStructure.ShowImage = true;
+        ribbonMenuItemViewStructure.ShowText = true;
+        ribbonMenuItemViewStructure.CommandHandler = new ViewStructure();
+        ribbonMenuItemViewStructure.Size = RibbonItemSize.Large;
+        ribbonSetStructure.Items.Add(ribbonMenuItemViewStructure);
 
         panelStructure.Items.Add(ribbonSetStructure);
 

@@ -15,7 +15,7 @@ namespace CylaTra
 {
     class Export
     {
-        private List<string> elemens;
+        private List<string> elements;
         private MagiCAD mcDoc;
         private string pathXml;
         private Document doc;
@@ -34,14 +34,14 @@ namespace CylaTra
         {
             List<string> ids = new List<string>();
             //открываем Dialog окно
-            DialogResult bigUser = elemens != null ? DialogResult.None : MessageBox.Show("Выгрузить все элементы проекта?", "SOLMEREN", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
+            DialogResult exportAll = elements != null ? DialogResult.None : MessageBox.Show("Выгрузить все элементы проекта?", "SOLMEREN", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
             //собираем информацию о элементах
-            if (bigUser == DialogResult.Yes)
+            if (exportAll == DialogResult.Yes)
             {
                 //все элементы
                 try
                 {
-                    elemens = Lib.GetAllElementsWithSOLMEREN();
+                    elements = Lib.GetAllElementsWithSOLMEREN();
                 }
                 catch (AutoCadException)
                 {
@@ -52,17 +52,17 @@ namespace CylaTra
                     return;
                 }
             }
-            else if (bigUser == DialogResult.No)
+            else if (exportAll == DialogResult.No)
             {
                 //Выбор элементов
                 ObjectId[] ObjIds = Lib.SelectElementSUser(doc, out ids);
-                elemens = Lib.GetAllElementsWithSOLMEREN(ids.ToArray());
+                elements = Lib.GetAllElementsWithSOLMEREN(ids.ToArray());
             }
-            else if (bigUser == DialogResult.Cancel)
+            else if (exportAll == DialogResult.Cancel)
             {
                 return;
             }
-            if (elemens.Count() == 0)
+            if (elements.Count() == 0)
             {
                 MessageBox.Show("Нет элементов с корректно заполненным параметром АВС");
             }
@@ -70,10 +70,10 @@ namespace CylaTra
             {
                 pathXml = string.Empty;
                  //выберите путь
-                DialogResult small = MessageBox.Show("Будет выгружено " + elemens.Count().ToString() + " элементов", "SOLMEREN", MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk);
+                DialogResult confirm = MessageBox.Show("Будет выгружено " + elements.Count().ToString() + " элементов", "SOLMEREN", MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk);
                 try
                 {
-                    if (small == DialogResult.No)
+                    if (confirm == DialogResult.No)
                     {
                         return;
                     }
@@ -100,7 +100,7 @@ namespace CylaTra
                     Database acCurDb = acDoc.Database;
                     Editor ed = acDoc.Editor;
 
-                    List<ObjectId> selectedids = Lib.GetIdFromHandle(ed, elemens);
+                    List<ObjectId> selectedids = Lib.GetIdFromHandle(ed, elements);
                     ed.SetImpliedSelection(selectedids.ToArray());
 
                     DialogResult question = MessageBox.Show("Выгрузка завершена.Скрыть выгруженные элементы?", "SOLMEREN", MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk);
@@ -129,7 +129,7 @@ namespace CylaTra
             {
                 //все элементы
                 
-                elemens = Lib.GetAllElementsWithSOLMEREN();
+                elements = Lib.GetAllElementsWithSOLMEREN();
             }
             catch (AutoCadException)
             {
@@ -150,10 +150,10 @@ namespace CylaTra
                 ObjectId[] ObjIds = Lib.SelectElementSUser(doc, out ids);
                 if (ObjIds.Count() == 0)
                 {
-                    elemens = Lib.GetAllElementsWithSOLMEREN();
+                    elements = Lib.GetAllElementsWithSOLMEREN();
                 }
                 else
-                    elemens = Lib.GetAllElementsWithSOLMEREN(ids.ToArray());
+                    elements = Lib.GetAllElementsWithSOLMEREN(ids.ToArray());
             }
             catch (AutoCadException)
             {
@@ -203,9 +203,9 @@ namespace CylaTra
             strDictExt = SmetStructure.GetExtDictionaryToProject(acCurDb, "Сметная структура");
             if (!string.IsNullOrEmpty(strDictExt))
             {
-                XmlDocument XmlSmetstryct = new XmlDocument();
-                XmlSmetstryct.LoadXml(strDictExt);
-                XmlNodeList XmlSmetstructList = XmlSmetstryct.DocumentElement.ChildNodes;
+                XmlDocument XmlSmetstruct = new XmlDocument();
+                XmlSmetstruct.LoadXml(strDictExt);
+                XmlNodeList XmlSmetstructList = XmlSmetstruct.DocumentElement.ChildNodes;
                 foreach (XmlNode node in XmlSmetstructList)
                 {
                     if (node.Name.Equals("EstimateInformation"))
@@ -224,7 +224,7 @@ namespace CylaTra
             XmlAttribute InputType = document.CreateAttribute("InputType");
             XmlAttribute Source = document.CreateAttribute("Source");
             SyncName.Value = string.Empty;
-            DataListCount.Value = elemens.Count.ToString();
+            DataListCount.Value = elements.Count.ToString();
             Name.Value = "Здание";
             InputType.Value = "8";
             Source.Value = "Name";
@@ -241,7 +241,7 @@ namespace CylaTra
         {
             string json = string.Empty;
             //numb - количество элементов к выгрузке
-            int numb = elemens.Count();
+            int numb = elements.Count();
             //ошибки необходимые для отладки 
             StringBuilder error = new StringBuilder();
             string solmeren = string.Empty;
@@ -249,7 +249,7 @@ namespace CylaTra
             StringBuilder errElem = new StringBuilder();
             
             //выгрузка
-            foreach (string sid in elemens)
+            foreach (string sid in elements)
             {
                 try
                 {
@@ -330,7 +330,7 @@ namespace CylaTra
         {
             string type = mcDoc.getPartAttString(h, "/Part/Type/Name");
             string system = mcDoc.getPartAttString(h, "/Part/System/Name");
-            string errTexr = string.Empty;
+            string errText = string.Empty;
             CollectParameters collect = new CollectParameters(mcDoc, h);
             string par = collect.parameters;
             //делим значения по значениям параметров
@@ -354,10 +354,10 @@ namespace CylaTra
                 paramAttribute[i] = attribute[i].Remove(index);
                 //перебираем строку SOLMEREN до тех пор, пока не будет найдено вхождение
                 
-                bool ifTrue = val.Contains("RVT_" + paramAttribute[i] + "'") || val.Contains("RVT_" + paramAttribute[i] + "*")
+                bool hasParameter = val.Contains("RVT_" + paramAttribute[i] + "'") || val.Contains("RVT_" + paramAttribute[i] + "*")
                     || val.Contains("RVT_" + paramAttribute[i] + ".");
                 //если мы перебрали все параметры и ничего не нашли
-                if ((i == attribute.Count() - 1) && !ifTrue)
+                if ((i == attribute.Count() - 1) && !hasParameter)
                 {
                     //если есть вхождение RVT в контроль
                     if (val.Contains("RVT"))
@@ -367,7 +367,7 @@ namespace CylaTra
                     }
                     break;
                 }
-                if (!ifTrue)
+                if (!hasParameter)
                 {
                     continue;
                 }

@@ -403,14 +403,14 @@ namespace CylaTra
 
             try
             {
-                 IEnumerable<string> finded
+                 IEnumerable<string> found
                     = GetAllElements(mcDoc).Where(h => GetCatSOLMEREN(mcDoc, h) == cat);
-                if (finded.Count() == 0)
+                if (found.Count() == 0)
                 {
                     MessageBox.Show("Не найдены элементы с заданной категорией АВС");
                 }
  
-                List<ObjectId> list = GetIdFromHandle(editor, finded.ToList());
+                List<ObjectId> list = GetIdFromHandle(editor, found.ToList());
                 editor.SetImpliedSelection(list.ToArray());
             }
             catch (Exception ex)
@@ -637,8 +637,8 @@ namespace CylaTra
                     XmlDocument dataConstructs = new XmlDocument();
                     dataConstructs.LoadXml(dictionaryEstimateDXF);
 
-                    XmlNodeList estiamteList = dataConstructs.DocumentElement.ChildNodes;
-                    var tempEstimateInformation = estiamteList.Cast<XmlNode>().Where(node => node.Name.Equals("EstimateInformation"));
+                    XmlNodeList estimateList = dataConstructs.DocumentElement.ChildNodes;
+                    var tempEstimateInformation = estimateList.Cast<XmlNode>().Where(node => node.Name.Equals("EstimateInformation"));
                     if (tempEstimateInformation.Count() != 0 )
                     {
                         var items = tempEstimateInformation.First().Cast<XmlNode>().Where(node => node.Name.Equals("Item"));

@@ -92,11 +92,11 @@ namespace CylaTra
                     }
                     SOLMEREN = Lib.GetSOLMERENForElement(elementHandle);
                     string parameterName = "/Part/" + userVar;
-                    var getCount = new CollectParameters(mcDoc, elementHandle);
+                    var collect = new CollectParameters(mcDoc, elementHandle);
                     //получить выборку по элементам
                     string par = string.Empty;
-                    if (!string.IsNullOrEmpty(getCount.parameters))
-                        par = getCount.parameters;
+                    if (!string.IsNullOrEmpty(collect.parameters))
+                        par = collect.parameters;
                     else
                     {
                         par = "Количество=1";
@@ -106,7 +106,7 @@ namespace CylaTra
                     int IsSet = -1;
 
                     JsonSOLMEREN js = new JsonSOLMEREN();
-                    json = js.GetJson(elementHandle, getCount.parametersForSetDictionary);
+                    json = js.GetJson(elementHandle, collect.parametersForSetDictionary);
                     if (string.IsNullOrEmpty(json))
                     {
                         return;
@@ -115,8 +115,7 @@ namespace CylaTra
                     {
                         string head = $"Имя типа={elementType},{elSystem},{elementIdCategory}" + "\n" + $"{par}" + "\n" + $"Тип структуры=0" + "\n" + $"{SOLMEREN}";
                         IsSet = ABCKBConnector.SOLMERENForm(json, out SOLMERENNew);
-                        int ss = -1;
-                        if (IsSet != ss)//это условие проверяет-выбрал пользователь или нет АВС из базы. если была выбрана АВС - она запишется, иначе- нет.
+                        if (IsSet != -1)//это условие проверяет-выбрал пользователь или нет АВС из базы. если была выбрана АВС - она запишется, иначе- нет.
                         {
                             if (Lib.ClearAllUserVar(elementHandle))
                                 mcDoc.setPartAtt(elementHandle, parameterName, SOLMERENNew);

@@ -41,14 +41,14 @@ namespace CylaTra
                 string fp = string.Empty;
 
 
-                StringBuilder hadles = new StringBuilder();
-                List<string> tags = new List<string>();
+                StringBuilder handles = new StringBuilder();
+                List<string> selectedHandles = new List<string>();
 
                 ObjectId[] objIds;
                 try
                 {
-                    objIds = Lib.SelectElementSUser(doc, out tags);
-                    if (tags.Count == 0)
+                    objIds = Lib.SelectElementSUser(doc, out selectedHandles);
+                    if (selectedHandles.Count == 0)
                     {
                         System.Windows.Forms.MessageBox.Show("Необходимо выбрать объекты", "SOLMEREN");
                         return;
@@ -59,15 +59,15 @@ namespace CylaTra
 
 
                 IntPtr outptr = IntPtr.Zero;
-                foreach (string op in tags)
+                foreach (string op in selectedHandles)
                 {
-                    hadles.Append(op + ";");
+                    handles.Append(op + ";");
                 }
                 string structureOld = string.Empty;
                 structureOld = GetExtDictionaryToProject(db, "Сметная структура");
 
 
-                bool r = SOLMEREN_GET_ESTIMATE_STRUCTURE(hadles.ToString(), structureOld, out outptr);
+                bool r = SOLMEREN_GET_ESTIMATE_STRUCTURE(handles.ToString(), structureOld, out outptr);
                 if (!r)
                 {
                     return;
