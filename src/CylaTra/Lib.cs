@@ -158,8 +158,6 @@ namespace CylaTra
             string handles = string.Empty;
             mcDoc.selectPart(xmlAllElementsFilter, out handles);
 
-            int count = handles.Split(' ').Count();
-
             return handles.Split(' ');
         }
 
@@ -377,7 +375,6 @@ namespace CylaTra
                 string username = string.Empty;
                 for (int i = 1; i <= 4; i++)
                 {
-                    string str = string.Empty;
                     string varName = "/Part/UserVar" + i.ToString();
                     mcDoc.getPartAtt(handle, varName, out username);
                     if (String.IsNullOrEmpty(username)) continue;
@@ -422,8 +419,7 @@ namespace CylaTra
         public static string GetCatSOLMEREN(MagiCAD mcDoc, string handle)
         {
             string filterResult = string.Empty;
-            string result = string.Empty;
-            result = GetCategorySOLMEREN(mcDoc, handle, out filterResult);
+            GetCategorySOLMEREN(mcDoc, handle, out filterResult);
             return filterResult;
         }
 
