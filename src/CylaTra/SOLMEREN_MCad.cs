@@ -161,6 +161,11 @@ namespace CylaTra
                 try
                 {
                     var objID = Lib.SelectElementSUser(doc, out handles);
+                    if (handles.Count == 0)
+                    {
+                        System.Windows.Forms.MessageBox.Show("Необходимо выделить объекты", "SOLMEREN");
+                        return;
+                    }
                 }
                 catch (Autodesk.AutoCAD.Runtime.Exception)
                 {

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Web.Script.Serialization;
 using System.Windows.Forms;
 using System.Xml.Linq;
@@ -121,6 +122,17 @@ namespace CylaTra.Tests
             Host.Run(SOLMEREN_MCad.DeleteAttributSOLMEREN, Host.Press(DialogResult.OK));
             Assert.Equal(";;;;", Host.UserVars("1A"));
             Assert.Equal(";;;;", Host.UserVars("1B"));
+            Assert.Equal("?Г;;;;", Host.UserVars("1C"));
+
+            // Ничего не выбрано: просьба выделить объекты, а не сообщение об удалении.
+            string message = null;
+            Host.Select();
+            Host.Run(SOLMEREN_MCad.DeleteAttributSOLMEREN, form =>
+            {
+                message = form.Text + ": " + form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+                form.DialogResult = DialogResult.OK;
+            });
+            Assert.Equal("SOLMEREN: Необходимо выделить объекты", message);
             Assert.Equal("?Г;;;;", Host.UserVars("1C"));
         }
 
