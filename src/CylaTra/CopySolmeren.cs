@@ -68,7 +68,7 @@ namespace CylaTra
             {
                 string UserVar = "/Part/UserVar" + i.ToString();
                 mcDoc.getPartAtt(handle, UserVar, out UserVarDigit);
-                if (string.IsNullOrEmpty(UserVarDigit))
+                if (string.IsNullOrEmpty(UserVarDigit) || UserVarDigit.First() != '?')
                     continue;
                 else
                 {
@@ -76,7 +76,7 @@ namespace CylaTra
                 }
             }
             //проверка
-            if (string.IsNullOrEmpty(UserVarDigit))
+            if (string.IsNullOrEmpty(UserVarDigit) || UserVarDigit.First() != '?')
             {
                 System.Windows.Forms.MessageBox.Show("У выбранного элемента не заполнено свойство АВС");
             }
@@ -208,7 +208,7 @@ namespace CylaTra
             catch (Exception e)
             {
                 System.Windows.Forms.MessageBox.Show(e.Message);
-                return true;
+                return false;
             }
 
 

@@ -27,6 +27,7 @@ namespace CylaTra
 
     public void Terminate()
     {
+      Application.SystemVariableChanged -= acadApp_SystemVariableChanged;
     }
 
     private void ComponentManager_ItemInitialized(object sender, RibbonItemEventArgs e)
@@ -46,6 +47,7 @@ namespace CylaTra
         #region Создание кнопок
 
         CreateRibbonTab();
+        Application.SystemVariableChanged -= acadApp_SystemVariableChanged;
         Application.SystemVariableChanged += acadApp_SystemVariableChanged;
         #endregion
       }
@@ -75,6 +77,7 @@ namespace CylaTra
           regKey.SetValue("LOADER", loader, RegistryValueKind.String);
           regKey.Close();
           subKey.Close();
+          baseKey.Close();
           return;
         }
       }
@@ -85,7 +88,9 @@ namespace CylaTra
       newKey.SetValue("LOADCTRLS", 14, RegistryValueKind.DWord);
       newKey.SetValue("LOADER", loader, RegistryValueKind.String);
       newKey.SetValue("MANAGED", 1, RegistryValueKind.DWord);
+      newKey.Close();
       subKey.Close();
+      baseKey.Close();
     }
     #endregion
     /// <summary>

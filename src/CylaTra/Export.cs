@@ -43,12 +43,14 @@ namespace CylaTra
                 {
                     elements = Lib.GetAllElementsWithSOLMEREN();
                 }
-                catch (AutoCadException)
+                catch (AutoCadException ex)
                 {
+                    MessageBox.Show(ex.Message, "SOLMEREN");
                     return;
                 }
-                catch (System.Exception)
+                catch (System.Exception ex)
                 {
+                    MessageBox.Show(ex.Message, "SOLMEREN");
                     return;
                 }
             }
@@ -114,11 +116,13 @@ namespace CylaTra
                         ed.SetImpliedSelection(selectedids.ToArray());
                     }
                 }
-                catch (AutoCadException)
+                catch (AutoCadException ex)
                 {
+                    MessageBox.Show(ex.Message, "SOLMEREN");
                 }
-                catch (System.Exception)
+                catch (System.Exception ex)
                 {
+                    MessageBox.Show(ex.Message, "SOLMEREN");
                 }
             }
         }
@@ -131,12 +135,14 @@ namespace CylaTra
                 
                 elements = Lib.GetAllElementsWithSOLMEREN();
             }
-            catch (AutoCadException)
+            catch (AutoCadException ex)
             {
+                MessageBox.Show(ex.Message, "SOLMEREN");
                 return;
             }
-            catch (System.Exception)
+            catch (System.Exception ex)
             {
+                MessageBox.Show(ex.Message, "SOLMEREN");
                 return;
             }
             Load();
@@ -155,12 +161,14 @@ namespace CylaTra
                 else
                     elements = Lib.GetAllElementsWithSOLMEREN(ids.ToArray());
             }
-            catch (AutoCadException)
+            catch (AutoCadException ex)
             {
+                MessageBox.Show(ex.Message, "SOLMEREN");
                 return;
             }
-            catch (System.Exception)
+            catch (System.Exception ex)
             {
+                MessageBox.Show(ex.Message, "SOLMEREN");
                 return;
             }
             Load();
@@ -261,6 +269,7 @@ namespace CylaTra
                         solmerenIndex = solmerenIndex.Substring(0, index);
                     }
                     solmeren = GetValueFromDocument(solmerenIndex, sid, out err);
+                    errElem.Append(err);
                     if (!string.IsNullOrEmpty(solmeren))
                     {
                         char delimiter = '?';

@@ -311,11 +311,16 @@ namespace CylaTra
             return result;
         }
 
+        [DllImport("gdi32.dll")]
+        private static extern bool DeleteObject(IntPtr hObject);
+
         public static System.Windows.Media.Imaging.BitmapSource GetImage(System.Drawing.Bitmap br)
         {
+            IntPtr hBitmap = br.GetHbitmap();
             BitmapSource image = Imaging.CreateBitmapSourceFromHBitmap(
-                                   br.GetHbitmap(), IntPtr.Zero, System.Windows.Int32Rect.Empty,
+                                   hBitmap, IntPtr.Zero, System.Windows.Int32Rect.Empty,
                                    BitmapSizeOptions.FromEmptyOptions());
+            DeleteObject(hBitmap);
             return image;
         }
 
@@ -412,7 +417,7 @@ namespace CylaTra
             }
             catch (Exception ex)
             {
-                MessageBox.Show("Не найдены элементы с заданной категорией АВС");
+                MessageBox.Show(ex.Message);
             }
         }
 
@@ -674,6 +679,7 @@ namespace CylaTra
             }
             catch (Exception exp)
             {
+                System.Windows.Forms.MessageBox.Show(exp.Message, "SOLMEREN");
                 return null;
             }
             finally

@@ -27,8 +27,9 @@ namespace CylaTra
                     System.Windows.Forms.MessageBox.Show(r, "прочитать хранилище");
                     return;
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    System.Windows.Forms.MessageBox.Show(ex.Message, "прочитать хранилище");
                     return;
                 }
             }
@@ -212,13 +213,13 @@ namespace CylaTra
                 }
 
             }
-            catch (Autodesk.AutoCAD.Runtime.Exception)
+            catch (Autodesk.AutoCAD.Runtime.Exception ex)
             {
-                return;
+                System.Windows.Forms.MessageBox.Show(ex.Message, "Exception");
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                return;
+                System.Windows.Forms.MessageBox.Show(ex.Message, "Exception");
             }
         }
 

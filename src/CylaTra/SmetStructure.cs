@@ -162,6 +162,8 @@ namespace CylaTra
                         {
                             if (nod.Contains(key))
                                 nod.Remove(key);
+                            trans.Commit();
+                            return true;
                         }
 
                         //Создаем новую запись

@@ -25,7 +25,8 @@ namespace CylaTra.Tests
         {
             Host.Open(Host.Pipe("1A", 50));
             ComponentManager.Ribbon = new RibbonControl();
-            new ExampleRibbon().Initialize();
+            ExampleRibbon plugin = new ExampleRibbon();
+            plugin.Initialize();
             ComponentManager.RaiseItemInitialized();
             Assert.Single(ComponentManager.Ribbon.Tabs, tab => tab.Id == "SOLMEREN_ID" && tab.Title == "Сметная система АВС");
 
@@ -34,6 +35,13 @@ namespace CylaTra.Tests
             ComponentManager.Ribbon.Tabs.Clear();
             Autodesk.AutoCAD.ApplicationServices.Core.Application.SetSystemVariable("WSCURRENT", "Рисование");
             Assert.Single(ComponentManager.Ribbon.Tabs, tab => tab.Id == "SOLMEREN_ID");
+
+            // Смена окружения подписывается на нее не второй раз, а Terminate отписывается.
+            FieldInfo changed = typeof(Autodesk.AutoCAD.ApplicationServices.Core.Application).GetField("SystemVariableChanged", BindingFlags.NonPublic | BindingFlags.Static);
+            Func<int> handlers = () => ((Delegate)changed.GetValue(null))?.GetInvocationList().Count(handler => handler.Target == plugin) ?? 0;
+            Assert.Equal(1, handlers());
+            plugin.Terminate();
+            Assert.Equal(0, handlers());
         }
 
         [Fact]
@@ -112,6 +120,24 @@ namespace CylaTra.Tests
             Host.Run(() => new CopySOLMEREN().GetElementsForCopy(), Host.Press(DialogResult.OK));
             Assert.Equal(";;;;", Host.UserVars("1C"));
             Assert.Equal(";?ГЭСН-1;;;", Host.UserVars("1B"));
+
+            // Ошибка при сравнении (у воздуховода 2B нет длины) останавливает дублирование, а не пишет свойство всем.
+            Host.Open(Host.Part("2A", "1", "68", "<Shape><ID>0</ID></Shape><Diameter>125</Diameter><Length>1000</Length><UserVar1>?ГЭСН-2</UserVar1>"), Host.Part("2B", "1", "68", "<Shape><ID>0</ID></Shape><Diameter>125</Diameter>"));
+            Host.Select("2A");
+            Action<Form> compareCount = form =>
+            {
+                Filter filter = (Filter)form;
+                filter.checkedListBox1.SetItemChecked(filter.checkedListBox1.Items.IndexOf("Количество"), true);
+                filter.button1.PerformClick();
+            };
+            Host.Run(() => new CopySOLMEREN().GetElementsForCopy(), compareCount, Host.Press(DialogResult.OK));
+            Assert.Equal(";;;;", Host.UserVars("2B"));
+
+            // Дублируется свойство АВС (с '?'), а не примечание из другой переменной.
+            Host.Open(Host.Part("2A", "1", "68", "<UserVar1>без АВС</UserVar1><UserVar3>?ГЭСН-2</UserVar3>"), Host.Part("2C", "1", "68", "<UserVar1>?ГЭСН-3</UserVar1>"));
+            Host.Select("2A");
+            Host.Run(() => new CopySOLMEREN().GetElementsForCopy(), compareCount, Host.Press(DialogResult.Yes), Host.Press(DialogResult.OK));
+            Assert.Equal(";?ГЭСН-2;;;", Host.UserVars("2C"));
         }
 
         [Fact]
@@ -134,6 +160,10 @@ namespace CylaTra.Tests
             });
             Assert.Equal("SOLMEREN: Необходимо выделить объекты", message);
             Assert.Equal("?Г;;;;", Host.UserVars("1C"));
+
+            // Без открытого чертежа ошибка показывается, а не теряется.
+            Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument = null;
+            Host.Run(SOLMEREN_MCad.DeleteAttributSOLMEREN, Host.Press(DialogResult.OK));
         }
 
         [Fact]
@@ -148,6 +178,10 @@ namespace CylaTra.Tests
             Assert.Equal(new[] { "1A", "1B" }, Lib.GetElementInSmetStructure());
             Host.Run(SmetStructure.ViewStructure, Host.Press(DialogResult.OK));
             Assert.Equal(new[] { "1A", "1B" }, Lib.GetElementInSmetStructure());
+
+            // Пустая структура удаляет запись, а не сохраняет пустую строку.
+            Assert.True(SmetStructure.SetExtDictionaryToProject(Host.Document.Database, "Сметная структура", string.Empty));
+            Assert.Null(SmetStructure.GetExtDictionaryToProject(Host.Document.Database, "Сметная структура"));
         }
 
         [Fact]
@@ -161,6 +195,10 @@ namespace CylaTra.Tests
             Assert.Empty(Host.Hidden());
             Hide.HideSmetStructure();
             Assert.Equal(new[] { "1C" }, Host.Hidden());
+
+            // Структуру, которую нельзя прочитать, плагин называет ошибкой, а не молчит.
+            SmetStructure.SetExtDictionaryToProject(Host.Document.Database, "Сметная структура", "Нет сметной структуры для сохранения");
+            Host.Run(Hide.HideSmetStructure, Host.Press(DialogResult.OK));
         }
 
         [Fact]
@@ -173,7 +211,7 @@ namespace CylaTra.Tests
             Assert.False(File.Exists(file));
 
             SmetStructure.SetExtDictionaryToProject(Host.Document.Database, "Сметная структура", string.Format(Structure, "1A"));
-            // 19 не выгружается: вопрос о невыгруженных элементах задается один раз, после всех.
+            // 19 и 1B не выгружаются: вопрос о невыгруженных элементах задается один раз, после всех.
             Host.Run(() => new Export().Load(), Host.Press(DialogResult.Yes), Host.Press(DialogResult.Yes), Host.Press(DialogResult.No), Host.Press(DialogResult.No));
             XDocument export = XDocument.Load(file);
             Assert.Equal(new[] { "?ГЭСН16-02-001-01 1000'м", "?ФССЦ-1 50*" }, export.Descendants("Item").Where(i => i.Attribute("Code") != null).Select(i => (string)i.Attribute("Code")));
@@ -184,6 +222,25 @@ namespace CylaTra.Tests
             Host.Select();
             Host.Run(() => new Export().LoadSelect(), Host.Press(DialogResult.Yes), Host.Press(DialogResult.No), Host.Press(DialogResult.No));
             Assert.True(File.Exists(file));
+
+            // Код 1B не заполнить (у трубы нет массы): 1B тоже попадает в невыгруженные элементы.
+            Host.Select("1A", "1B");
+            Host.Run(() => new Export().LoadSelect(), Host.Press(DialogResult.Yes), Host.Press(DialogResult.No), Host.Press(DialogResult.No));
+
+            // Файл, который нельзя записать, и чертеж, который нельзя прочитать, дают сообщение об ошибке.
+            File.Delete(file);
+            Directory.CreateDirectory(file);
+            Host.Select("1A");
+            try
+            {
+                Host.Run(() => new Export().LoadSelect(), Host.Press(DialogResult.Yes), Host.Press(DialogResult.OK));
+            }
+            finally
+            {
+                Directory.Delete(file);
+            }
+            Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument = null;
+            Host.Run(() => new Export().Load(), Host.Press(DialogResult.Yes), Host.Press(DialogResult.OK));
         }
 
         [Fact]

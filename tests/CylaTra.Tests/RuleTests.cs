@@ -44,11 +44,15 @@ namespace CylaTra.Tests
         }
 
         [Fact]
-        public void ElementClasses_WaterPipeDuplicatesDrainageBranchNamesItsComponentGasPipeAreaInSquareMetres()
+        public void ElementClasses_WaterPipeDuplicatesDrainageBranchNamesItsComponentAndLengthRectangularBendItsSizeGasPipeAreaInSquareMetres()
         {
-            Host.Open(Host.Pipe("1A", 50, system: "3"), Host.Part("1B", "4", "69", "<Product><Type><Name>Тройник</Name></Type></Product><ProductKey>TR-110</ProductKey>"), Host.Pipe("1C", 50, system: "11"));
+            Host.Open(Host.Pipe("1A", 50, system: "3"), Host.Part("1B", "4", "69", "<Product><Type><Name>Тройник</Name></Type></Product><ProductKey>TR-110</ProductKey><Length>150</Length>"), Host.Pipe("1C", 50, system: "11"),
+                Host.Part("1D", "1", "90", "<Shape><ID>1</ID></Shape><Width>300</Width><Height>200</Height>"));
             Assert.Equal("50", new CollectParameters(Host.MagiCAD, "1A").parametersDictionary["Диаметр"]);
-            Assert.Equal("TR-110", new CollectParameters(Host.MagiCAD, "1B").parametersDictionary["Компонент"]);
+            CollectParameters branch = new CollectParameters(Host.MagiCAD, "1B");
+            Assert.Equal("TR-110", branch.parametersDictionary["Компонент"]);
+            Assert.Equal("150", branch.parametersForSetDictionary["Длина"]);
+            Assert.Equal("300x200", new CollectParameters(Host.MagiCAD, "1D").parametersForSetDictionary["Размер соединения"]);
             Assert.Equal((Math.PI * 55 * 1000 / 1000000).ToString(), new CollectParameters(Host.MagiCAD, "1C").parametersForSetDictionary["Площадь"]);
         }
 

@@ -38,7 +38,7 @@ namespace CylaTra.ElementsClasses
 
             string perimeter = string.Empty;
             string diameter = string.Empty;
-            string length = string.Empty;
+            string length = mcDoc.getPartAttString(this.elementHandle, "/Part/Length");
 
             Lib.GetConnectionSize(mcDoc, this.elementHandle, out perimeter, out diameter);
 

@@ -30,6 +30,10 @@ namespace CylaTra.ElementsClasses
             string diameter = mcDoc.getPartAttString(elementHandle, "/Part/Diameter");
             string length = mcDoc.getPartAttString(elementHandle, "/Part/Length");
             string width = mcDoc.getPartAttString(elementHandle, "/Part/Width");
+            if (Lib.IsAllStringsNoNull(width, height))
+            {
+                connectionSize = width + "x" + height;
+            }
             string sectionType = string.Empty;
             string area = string.Empty;
             string shape = mcDoc.getPartAttString(elementHandle, "/Part/Shape/ID");
